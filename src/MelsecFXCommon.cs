@@ -40,19 +40,19 @@ namespace DeviceService
                     case CommandCode.MultiPointStateReading:
 
                         // The end code sits at characters 18–21, and "0000" means success. Data
-                        // starts at index 23, so index 22 is never read.
+                        // starts at index 22.
                         if (recdata_Str.Length > 22)
                         {
                             // 주소항목과 해당하는 값을 Dictionary객체에 넣어준다.
                             // 캐패시터 Y는 Octal표기법을 적용해야 하기 때문에 배제시키고, 입력은 X만 적용한다.
                             if (recdata_Str.Substring(18, 4) == "0000")
                             {
-                                for (int i = 23; i < recdata_Str.Length; i++)
+                                for (int i = 22; i < recdata_Str.Length; i++)
                                 {
                                     // Each character is one point, and the numeric part of the
                                     // address goes up by one for each point. The result is
                                     // formatted as 6 digits after a 2-character prefix.
-                                    pointValue.Add(startPoint.Substring(0, 2) + string.Format("{0:000000}", int.Parse(startPoint.Substring(2, startPoint.Length - 2)) + (i - 23)), recdata_Str[i].ToString());
+                                    pointValue.Add(startPoint.Substring(0, 2) + string.Format("{0:000000}", int.Parse(startPoint.Substring(2, startPoint.Length - 2)) + (i - 22)), recdata_Str[i].ToString());
                                 }
                             }
                         }
@@ -85,7 +85,7 @@ namespace DeviceService
                                             {
                                                 // This form uses 8-character values, a 3-character
                                                 // prefix and an address step of 2 for each value.
-                                                pointValue.Add(startPoint.Substring(0, 3) + string.Format("{0:000000}", int.Parse(startPoint.Substring(3, startPoint.Length - 3)) + i * 2), recdata_Str.Substring(23 + i * 8, 8));
+                                                pointValue.Add(startPoint.Substring(0, 3) + string.Format("{0:000000}", int.Parse(startPoint.Substring(3, startPoint.Length - 3)) + i * 2), recdata_Str.Substring(22 + i * 8, 8));
                                             }
                                         }
                                     }
@@ -98,7 +98,7 @@ namespace DeviceService
                                             {
                                                 // This form uses 4-character values, a 2-character
                                                 // prefix and an address step of 1 for each value.
-                                                pointValue.Add(startPoint.Substring(0, 2) + string.Format("{0:000000}", int.Parse(startPoint.Substring(2, startPoint.Length - 2)) + i), recdata_Str.Substring(23 + i * 4, 4));
+                                                pointValue.Add(startPoint.Substring(0, 2) + string.Format("{0:000000}", int.Parse(startPoint.Substring(2, startPoint.Length - 2)) + i), recdata_Str.Substring(22 + i * 4, 4));
                                             }
                                         }
                                     }
