@@ -25,9 +25,10 @@ namespace DeviceService.Log
         {
             // SaveFile joins path and file name with no separator, so the path ends with one.
             string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Log") + Path.DirectorySeparatorChar;
-            string content = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff") + " [" + logType + "] " + ex + Environment.NewLine;
+            DateTime now = DateTime.Now;
+            string content = now.ToString("yyyy-MM-dd HH:mm:ss.fff") + " [" + logType + "] " + ex + Environment.NewLine;
 
-            new FilesOperation().SaveFile(path, DateTime.Now.ToString("yyyyMMdd") + ".log", content);
+            new FilesOperation().SaveFile(path, now.ToString("yyyyMMdd") + ".log", content);
         }
     }
 }
