@@ -137,6 +137,11 @@ namespace DeviceService
                         Code = "100";
                     }
                 }
+                else
+                {
+                    // A reply too short to hold the end code is a communication error.
+                    Code = "100";
+                }
             }
             catch (Exception ex)
             {

@@ -44,6 +44,7 @@ namespace DeviceService.Tests
         {
             Assert.Equal("0", melsec.GetSeriesPointValue(Reply("0000", "")));
             Assert.Equal("100", melsec.GetSeriesPointValue(Reply("C059", "")));
+            Assert.Equal("100", melsec.GetSeriesPointValue(Encoding.ASCII.GetBytes("D00000FF03FF00")));
         }
 
         [Fact]
