@@ -57,17 +57,14 @@ namespace DeviceService
 
                 }
 
-                // Index 0 receives the high checksum digit and index 1 the low one, despite the
-                // names LowVal and HiVal below.
+                // Index 0 receives the high checksum digit and index 1 the low one.
                 char[,] result = new char[1, 2];
 
                 // 算結尾2碼
                 if (HexBuffer.GetLength(1) == 2)
                 {
-                    // HiVal ends up holding the low digit and LowVal the high digit; the names are
-                    // swapped relative to their use.
-                    string HiVal = "";
                     string LowVal = "";
+                    string HiVal = "";
                     int Val = 0;
 
                     //由矩陣右方開始算起         
@@ -85,7 +82,7 @@ namespace DeviceService
                         // carry. For 0x0F + 0x02 the sum is 17, giving digit 1 and carry 1.
                         if (j == 1)
                         {
-                            HiVal = (Val % 16).ToString("X");
+                            LowVal = (Val % 16).ToString("X");
 
                             // i으로 부터 자리올림수를 구한다.
                             Val = Val / 16;
@@ -94,12 +91,12 @@ namespace DeviceService
                         {
                             // Anything past 15 here is dropped by % 16, which is what makes the
                             // checksum mod 256.
-                            LowVal = (Val % 16).ToString("X");
+                            HiVal = (Val % 16).ToString("X");
                         }
                     }
 
-                    result[0, 0] = LowVal.ToCharArray().Last();
-                    result[0, 1] = HiVal.ToCharArray().Last();
+                    result[0, 0] = HiVal.ToCharArray().Last();
+                    result[0, 1] = LowVal.ToCharArray().Last();
                 }
 
                 // HexBufferl을 byte[]로 변환 
