@@ -109,8 +109,6 @@ namespace DeviceService
                     sendData[i] = Convert.ToByte(HexBuffer[i, 0].ToString() + HexBuffer[i, 1].ToString(), 16);
                 }
 
-                strValue=  Encoding.Default.GetString(sendData);
-
                 // The two checksum digits are sent as ASCII characters, such as '4' and '3', not
                 // as a packed byte.
                 byte[] bytCode = Encoding.Default.GetBytes(result[0, 0].ToString() + result[0, 1].ToString());
@@ -119,9 +117,8 @@ namespace DeviceService
 
                 foreach (var _byte in bytCode)
                 {
-                    // Round-tripping through ToString("X") leaves the byte value unchanged. The
-                    // two digits land at Length-3 and Length-2.
-                    sendData[sendData.Length - idx] = Convert.ToByte(_byte.ToString("X"), 16);
+                    // The two digits land at Length-3 and Length-2.
+                    sendData[sendData.Length - idx] = _byte;
 
                     idx--;
 
@@ -131,10 +128,7 @@ namespace DeviceService
                 }
 
                 // The frame always ends with 0x03. An empty strValue yields 02 '0' '2' 03.
-                sendData[sendData.Length - 1] = Convert.ToByte("03",16);
-
-                
-                strValue = Encoding.Default.GetString(sendData);
+                sendData[sendData.Length - 1] = 0x03;
 
                 return sendData;
             }
